@@ -143,12 +143,11 @@ public class PlayerController : MonoBehaviour, Hittable, JuiceTarget
         aimPosition = new Vector3(horz, 0, vert);
 
         bool didAimChangeDirection;
-        // Compares x and y, but aim vectors keep the stick's vertical value in z, so the y checks
-        // only matter for the fake shot's vector.
+        // Compares x and z: aim vectors keep the stick's vertical value in z.
         if(lastAimPosition.x > 0 && aimPosition.x < 0 ||
         lastAimPosition.x < 0 && aimPosition.x > 0 ||
-        lastAimPosition.y > 0 && aimPosition.y < 0 ||
-        lastAimPosition.y < 0 && aimPosition.y > 0)
+        lastAimPosition.z > 0 && aimPosition.z < 0 ||
+        lastAimPosition.z < 0 && aimPosition.z > 0)
         {
             didAimChangeDirection = true; 
         } else
