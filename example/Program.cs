@@ -19,7 +19,7 @@ public static class Program
         {
             if (!Regex.IsMatch(line, @"^ *\d{1,7}( +(\w+=-?\d*\.?\d+|X))* *$")) { Console.WriteLine("bad input: " + line); continue; }
             foreach (Match axis in Regex.Matches(line, @"(\w+)=(\S+)")) { Input.SetAxis(axis.Groups[1].Value, float.Parse(axis.Groups[2].Value)); }
-            if (Regex.IsMatch(line, @"\bX\b")) { Input.PressKey(KeyCode.X); }
+            if (Regex.IsMatch(line, @" X( |$)")) { Input.PressKey(KeyCode.X); }
             PlayerLoop.RunFrames(int.Parse(Regex.Match(line, @"\d+").Value));
             Console.WriteLine($"{manager.getState()} {Time.time:F2}s" + string.Concat(manager.players.Select(each =>
                 $" | {each.gameObject.name} {each.transform.position} health {each.health} bar {each.barHealth.imgFill.fillAmount:F2}")));
