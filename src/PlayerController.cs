@@ -241,9 +241,8 @@ public class PlayerController : MonoBehaviour, Hittable, JuiceTarget
             transform.LookAt(aimIndicator.transform);
         } else if(velocity != Vector3.zero)
         {
-            // LookAt takes a world position, so this faces the point velocity*2 from the world
-            // origin.
-            transform.LookAt(velocity * 2);
+            // Faces the point velocity*2 ahead of the player.
+            transform.LookAt(transform.position + velocity * 2);
         }
     }
 

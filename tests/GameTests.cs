@@ -53,6 +53,7 @@ public class GameTests
     public void moveStickPushesThePlayerWhichFacesItsMotionStretchesAndShootsAlongItWithX()
     {
         start();
+        p1.transform.position = Vector3.right * -1000;
         Input.SetAxis("Vertical", -1);
         frames(30);
         Assert.True(p1.transform.position.z < -1);
