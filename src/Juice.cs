@@ -22,7 +22,7 @@ public class Juice : MonoBehaviour
         startKick(Vector3.one);
     }
 
-    public void triggetHit()
+    public void triggerHit()
     {
         startKick(new Vector3(1, -1, 1));
     }

@@ -292,7 +292,7 @@ public class PlayerController : MonoBehaviour, Hittable, JuiceTarget
         HealProjectile projectile = hitter.GetComponent<HealProjectile>();
         if (projectile != null)
         {
-            JuiceExt.getJuice(this).triggetHit();
+            JuiceExt.getJuice(this).triggerHit();
 
             // A projectile's healAmount is added, so its sign decides whether a hit heals or
             // hurts.
