@@ -271,10 +271,10 @@ public class PlayerController : MonoBehaviour, Hittable, JuiceTarget
         HealProjectile projectile = go.GetComponent<HealProjectile>();
         projectile.init(this.gameObject, shotPower, clrPlayer);
 
-        Vector3 finalPosition;
+        Vector3 shotForce;
         // Negated to fire opposite the stick, matching the indicator placed behind it.
-        finalPosition = -lastAimPosition.normalized* shootForceMultiplier;
-        projectile.rb.AddForce(finalPosition);
+        shotForce = -lastAimPosition.normalized* shootForceMultiplier;
+        projectile.rb.AddForce(shotForce);
     }
 
 
