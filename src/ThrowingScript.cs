@@ -28,9 +28,9 @@ public class ThrowingScript : MonoBehaviour
         {
             // Next throw lands 3 to 8 seconds later, and power ranges 9 to 14.
             nextActionTime = Time.time + Random.Range(minTime, maxTime);
-            // The integer Range excludes 2, so index 0 (bomb) or 1 (potion) is chosen with equal
-            // odds.
-            Rigidbody instance = Instantiate(objectList[Random.Range(0, 2)], transform.position, transform.rotation); ;
+            // The integer Range excludes the count, so index 0 (bomb) or 1 (potion) is chosen
+            // with equal odds.
+            Rigidbody instance = Instantiate(objectList[Random.Range(0, objectList.Count)], transform.position, transform.rotation);
             // Integer Range gives a yaw of -45 to 44 degrees around the thrower's forward.
             instance.velocity = transform.TransformDirection(Quaternion.Euler(0, Random.Range(-45, 45), 0) * Vector3.forward * Random.Range(minPower, maxPower));
         }
